@@ -46,7 +46,9 @@ public class SoundsManager : MonoBehaviour
     public enum BowlingSounds
     {
         PinCollected,
-        PlayerKilled
+        PlayerKilled,
+        NewHighScore,
+        GameOver
     }
 
     public enum AppSounds
