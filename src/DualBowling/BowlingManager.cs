@@ -238,7 +238,7 @@ namespace DualBowling
             bool NewHighScore = CurrentPlayerScore > PlayerSavedHighScore();
 
             GameCompletedEvent.Invoke();
-            GameEndUI.Instance.OnGameCompleted(true, CurrentPlayerScore, PlayerSavedHighScore());
+            GameEndUI.Instance.OnGameCompleted(NewHighScore, CurrentPlayerScore, PlayerSavedHighScore());
             if (NewHighScore)
             {
                 SetNewHighScore(CurrentPlayerScore);
