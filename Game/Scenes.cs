@@ -57,7 +57,7 @@ namespace Game
             Child("Sound", prefabs).AddComponent<AudioSource>();
 
             Set(new GameObject("GameManager").AddComponent<GameManager>(), new { MainMenuSound = menuMusic, GameBackgroundSound = new AudioClip { name = "GameMusic", length = 60 } });
-            new GameObject("PageHandler").AddComponent<PageHandler>();
+            Set(new GameObject("PageHandler").AddComponent<PageHandler>(), new { BlockedCanvases = new List<Canvas> { settingsCanvas.GetComponent<Canvas>() } });
             Set(new GameObject("UIManager").AddComponent<UIManager>(), new
             {
                 GameLoadingCanvas = loading,
