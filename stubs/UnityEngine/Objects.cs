@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using StandIn;
 
 namespace UnityEngine
@@ -112,7 +113,7 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(type, true);
             // As the engine's loader does, serialized lists and arrays start empty, not null.
-            foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
                 bool list = field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>);
