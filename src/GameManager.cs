@@ -70,18 +70,27 @@ public class GameManager : MonoBehaviour
     }
     private IEnumerator IE_UnloadScene()
     {
-        SoundsManager.Instance.BackgroundSound.Play();
+        if (SoundsManager.Instance)
+        {
+            SoundsManager.Instance.BackgroundSound.Play();
+        }
         UIManager.Instance.ToggleLoadingCanvas(true);
         var LoadScene = SceneManager.UnloadSceneAsync(Utility.RandomLevel.ToString());
         // Setting clip on a playing source stops it, which is why Play is called again after the
         // unload finishes.
-        SoundsManager.Instance.BackgroundSound.clip = MainMenuSound;
+        if (SoundsManager.Instance)
+        {
+            SoundsManager.Instance.BackgroundSound.clip = MainMenuSound;
+        }
         while (!LoadScene.isDone)
         {
             yield return null;
         }
         UIManager.Instance.ToggleLoadingCanvas(false);
-        SoundsManager.Instance.BackgroundSound.Play();
+        if (SoundsManager.Instance)
+        {
+            SoundsManager.Instance.BackgroundSound.Play();
+        }
         // Restores normal time in case the level was left from the pause menu while timeScale was
         // 0.
         Time.timeScale = 1;

@@ -63,9 +63,12 @@ public class SoundsManager : MonoBehaviour
         if (Instance == null)
         {
             Instance = this;
-            // Needs an AudioSource on this object; without one backgroundSound keeps its Inspector
+            // Uses the AudioSource on this object; without one backgroundSound keeps its Inspector
             // value.
-            gameObject.TryGetComponent(out backgroundSound);
+            if (gameObject.TryGetComponent(out AudioSource source))
+            {
+                backgroundSound = source;
+            }
             backgroundSound.loop = true;
         }
     }
@@ -90,7 +93,10 @@ public class SoundsManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     private List<AudioSource> SpawnedSoundPrefabs = new List<AudioSource>();

@@ -42,12 +42,13 @@ public class SettingsHandler : MonoBehaviour
         int vibration = PlayerPrefs.GetInt("gamevibrations", 0);
 
         // Both volumes at 0 are taken as first launch, so defaults of 100 and vibration on are
-        // shown. A player who set both to 0 gets 100 again next launch.
+        // shown and stored. A player who set both to 0 gets 100 again next launch.
         if (musicvolume == 0 && sfxVolume == 0)
         {
             sfxVolume = 100;
             musicvolume = 100;
             vibration = 1;
+            PlayerPrefs.SetInt("gamevibrations", vibration);
         }
         
         // Setting a slider value fires onValueChanged, which writes the value back to PlayerPrefs.

@@ -54,18 +54,18 @@ namespace Tests
         [Fact]
         public void SettingsAreStoredAndKeptForTheNextStart()
         {
+            Assert.Equal(1, PlayerPrefs.GetInt(Utility.GAME_VIBRATIONS));
             Do("click Settings", "slide Music 40", "slide SFX 30", "click Vibration");
             Assert.Equal(40, PlayerPrefs.GetInt(Utility.GAME_SOUND));
             Assert.Equal(30, PlayerPrefs.GetInt(Utility.GAME_SFX));
-            Assert.Equal(1, PlayerPrefs.GetInt(Utility.GAME_VIBRATIONS));
-            Screen("Playing: MenuMusic at volume 0.20");
-            Do("click Vibration");
             Assert.Equal(0, PlayerPrefs.GetInt(Utility.GAME_VIBRATIONS));
-            Screen("VibrationStatus: Off");
+            Screen("Playing: MenuMusic at volume 0.20", "VibrationStatus: Off");
 
             Start();
             Do("click Settings");
             Screen("Music <40>", "SFX <30>", "VibrationStatus: Off", "Playing: MenuMusic at volume 0.20");
+            Do("click Vibration");
+            Screen("VibrationStatus: On");
 
             Do("slide Music 0", "slide SFX 0");
             Start();
@@ -120,6 +120,10 @@ namespace Tests
                 Do(input, "wait 0.2");
                 Screen("Ball: lane " + lane);
             }
+            Do("click Right", "wait 0.2");
+            BowlingManager.Instance.StartNewGame();
+            Do("wait 0.2");
+            Screen("Ball: lane MID, z 0.00");
         }
 
         [Fact]
@@ -176,6 +180,16 @@ namespace Tests
             StartRound();
             Do("key Escape", "click Leave", "wait 0.1");
             AtTheMenu();
+
+            StartRound();
+            Do("key Escape");
+            LeftWithoutSoundsManager("click Leave");
+
+            Start();
+            StartRound();
+            SpawnPin(false, 1.5f, 0);
+            Do("wait 2.6");
+            LeftWithoutSoundsManager("click Home");
         }
 
         [Fact]
@@ -240,6 +254,13 @@ namespace Tests
         {
             Do("click Play", "wait 6.1");
             Assert.Equal(GameState.InProgress, BowlingManager.Instance.CurrentGameState);
+        }
+
+        private static void LeftWithoutSoundsManager(string click)
+        {
+            UnityEngine.Object.Destroy(SoundsManager.Instance.gameObject);
+            Do("wait 0.1", click, "wait 0.1");
+            Assert.Null(Find<BowlingManager>());
         }
 
         private static void AtTheMenu()

@@ -49,6 +49,7 @@ namespace DualBowling
             {
                 ballPosition = E_BallPosition.MID;
                 Rotate = true;
+                TogglePosition();
             }
 
             public void OnLeftInput()

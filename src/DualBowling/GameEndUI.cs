@@ -87,7 +87,10 @@ namespace DualBowling
         private void OnHomeClicked()
         {
             // Spawned sounds are cleared before the scene unloads.
-            SoundsManager.Instance.DestroyAllSpawned();
+            if (SoundsManager.Instance)
+            {
+                SoundsManager.Instance.DestroyAllSpawned();
+            }
             GameManager.Instance.UnloadScene();
         }
 

@@ -121,7 +121,10 @@ namespace DualBowling
 
         private void OnLeaveClicked()
         {
-            SoundsManager.Instance.DestroyAllSpawned();
+            if (SoundsManager.Instance)
+            {
+                SoundsManager.Instance.DestroyAllSpawned();
+            }
             GameManager.Instance.UnloadScene();
         }
     }

@@ -41,6 +41,10 @@ namespace DualBowling
                 MovementSpeed = 0;
             }
 
+            private void OnDestroy()
+            {
+                BowlingManager.GameCompletedEvent -= OnGameCompleted;
+            }
 
             private void OnTriggerStay(Collider other)
             {
