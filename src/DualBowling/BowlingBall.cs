@@ -41,8 +41,6 @@ namespace DualBowling
                 // this Start subscribes.
                 OnNewGameStarted();
 
-                TogglePosition();
-
             }
 
             private void OnNewGameStarted()
