@@ -109,8 +109,8 @@ public class SoundsManager : MonoBehaviour
 
     public void SetMusicVolume()
     {
-        float Volume1 = PlayerPrefs.GetInt("gamesound") / 100f;
-        backgroundSound.volume = MaxBackgroundVolume * Volume1;
+        float MusicVolume = PlayerPrefs.GetInt("gamesound") / 100f;
+        backgroundSound.volume = MaxBackgroundVolume * MusicVolume;
     }
 
     public void PlayBackgroundMusic(AudioClip clip)

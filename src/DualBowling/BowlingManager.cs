@@ -348,11 +348,11 @@ namespace DualBowling
 
         public void SetSounds()
         {
-            float Volume1 = PlayerPrefs.GetInt("gamesound") / 100f;
+            float MusicVolume = PlayerPrefs.GetInt("gamesound") / 100f;
 
             if (SoundsManager.Instance)
             {
-                SoundsManager.Instance.BackgroundSound.volume = MaxVolume * Volume1;
+                SoundsManager.Instance.BackgroundSound.volume = MaxVolume * MusicVolume;
             }
         }
 
