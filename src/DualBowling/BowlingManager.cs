@@ -142,7 +142,7 @@ namespace DualBowling
 
                     StartCoroutine(SpawnPins());
                     
-                    StartCoroutine((IncreaseGameSpeed()));
+                    StartCoroutine(IncreaseGameSpeed());
 
                     if (SoundsManager.Instance)
                     {
