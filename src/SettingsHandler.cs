@@ -1,3 +1,4 @@
+using DualBowling;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,9 +38,9 @@ public class SettingsHandler : MonoBehaviour
 
     void Init()
     {
-        int musicvolume = PlayerPrefs.GetInt("gamesound", 0);
-        int sfxVolume = PlayerPrefs.GetInt("sfx", 0);
-        int vibration = PlayerPrefs.GetInt("gamevibrations", 0);
+        int musicvolume = PlayerPrefs.GetInt(Utility.GAME_SOUND, 0);
+        int sfxVolume = PlayerPrefs.GetInt(Utility.GAME_SFX, 0);
+        int vibration = PlayerPrefs.GetInt(Utility.GAME_VIBRATIONS, 0);
 
         // Both volumes at 0 are taken as first launch, so defaults of 100 and vibration on are
         // shown and stored. A player who set both to 0 gets 100 again next launch.
@@ -48,7 +49,7 @@ public class SettingsHandler : MonoBehaviour
             sfxVolume = 100;
             musicvolume = 100;
             vibration = 1;
-            PlayerPrefs.SetInt("gamevibrations", vibration);
+            PlayerPrefs.SetInt(Utility.GAME_VIBRATIONS, vibration);
         }
         
         // Setting a slider value fires onValueChanged, which writes the value back to PlayerPrefs.
@@ -59,20 +60,20 @@ public class SettingsHandler : MonoBehaviour
 
     public void UpdateMusicSettings(float value)
     {
-        PlayerPrefs.SetInt("gamesound",(int)value);
+        PlayerPrefs.SetInt(Utility.GAME_SOUND,(int)value);
         // Example: slider 50 with MaxBackgroundVolume 0.5 gives a source volume of 0.25.
         SoundsManager.Instance.BackgroundSound.volume = SoundsManager.Instance.MaxBackgroundVolume * (value / 100);
     }
 
     public void UpdateSFXSettings(float value)
     {
-        PlayerPrefs.SetInt("sfx",(int)value);
+        PlayerPrefs.SetInt(Utility.GAME_SFX,(int)value);
     }
     
     public void ToggleVibrations()
     {
         SoundsManager.Instance.PlaySound(SoundsManager.AppSounds.ButtonClick);
-        int vibrations = PlayerPrefs.GetInt("gamevibrations", 0);
+        int vibrations = PlayerPrefs.GetInt(Utility.GAME_VIBRATIONS, 0);
         if (vibrations == 0)
         {
             vibrations = 1;
@@ -81,7 +82,7 @@ public class SettingsHandler : MonoBehaviour
         {
             vibrations = 0;
         }
-        PlayerPrefs.SetInt("gamevibrations",vibrations);
+        PlayerPrefs.SetInt(Utility.GAME_VIBRATIONS,vibrations);
         VibrationStatus.text = vibrations == 0 ? "Off" : "On";
     }
 }

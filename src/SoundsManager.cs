@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DualBowling;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -109,7 +110,7 @@ public class SoundsManager : MonoBehaviour
 
     public void SetMusicVolume()
     {
-        float MusicVolume = PlayerPrefs.GetInt("gamesound") / 100f;
+        float MusicVolume = PlayerPrefs.GetInt(Utility.GAME_SOUND) / 100f;
         backgroundSound.volume = MaxBackgroundVolume * MusicVolume;
     }
 
@@ -123,7 +124,7 @@ public class SoundsManager : MonoBehaviour
     public void PlayGameSounds(BowlingSounds clip)
     {
         // Example: stored sfx 40 with clip Volume 0.5 gives 0.2. Setting 0 mutes effects.
-        float SFXVolume = PlayerPrefs.GetInt("sfx") / 100f;
+        float SFXVolume = PlayerPrefs.GetInt(Utility.GAME_SFX) / 100f;
 
         foreach (BowlingClips E in BowlingClips)
         {
@@ -146,7 +147,7 @@ public class SoundsManager : MonoBehaviour
 
     public void PlaySound(AppSounds clip)
     {
-        float SFXVolume = PlayerPrefs.GetInt("sfx") / 100f;
+        float SFXVolume = PlayerPrefs.GetInt(Utility.GAME_SFX) / 100f;
         foreach (AppClips E in AppClips)
         {
             if (E.Name == clip)

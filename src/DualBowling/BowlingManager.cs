@@ -348,7 +348,7 @@ namespace DualBowling
 
         public void SetSounds()
         {
-            float MusicVolume = PlayerPrefs.GetInt("gamesound") / 100f;
+            float MusicVolume = PlayerPrefs.GetInt(Utility.GAME_SOUND) / 100f;
 
             if (SoundsManager.Instance)
             {
